@@ -1,0 +1,52 @@
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.SceneManagement;
+
+/// <summary>
+/// Builds one Level tile for each saved LevelScore and scrolls the list toward the current level.
+/// </summary>
+public class PanelSelectLevel : MonoBehaviour
+{
+    [SerializeField] private GameObject level;
+    [SerializeField] private RectTransform levelContentArea;
+    [SerializeField] private CurrentLevelEffect currentLevelEffect;
+
+    private void Start()
+    {
+        SetupLevel();
+    }
+
+    void SetupLevel()
+    {
+        GameScore gameScore = GameData.GameScore;
+        foreach(LevelScore levelScore in gameScore.levelScores)
+        {
+            GameObject temp = Instantiate(level);
+            temp.GetComponent<Level>().Setup(levelScore);
+            RectTransform tempRectTransform = temp.GetComponent<RectTransform>();
+            tempRectTransform.SetParent(levelContentArea);
+            tempRectTransform.localPosition = new Vector3(tempRectTransform.position.x, tempRectTransform.position.y, 0);
+            tempRectTransform.localScale = Vector3.one;
+        }
+        // Tile height plus 10 units of spacing; the 0.2 factor below treats each row as holding
+        // five tiles.
+        float sizeLevel = level.GetComponent<RectTransform>().sizeDelta.y + 10f;
+        float levelAmount = gameScore.levelScores.Count * 0.2f;
+
+        var levelContentAreaSizeDelta = levelContentArea.sizeDelta;
+        // Example: 50 levels at a 110-unit pitch gives 50 × 0.2 × 110 + 300 = 1400 units of
+        // height.
+        levelContentArea.sizeDelta = new Vector2(levelContentAreaSizeDelta.x, (levelAmount * sizeLevel) + 300f);
+        float CurrentLevelID = GameData.CurrentLevelID;
+
+        var levelContentAreaAnchoredPosition3D = levelContentArea.anchoredPosition3D;
+        // Scroll offset drops by one row for every 5 levels; CurrentLevelID is a float, so 7 / 5
+        // gives 1.4 rows and not 1.
+        levelContentArea.anchoredPosition3D = new Vector3(levelContentAreaAnchoredPosition3D.x, levelContentArea.sizeDelta.y - (CurrentLevelID / 5) * sizeLevel, levelContentAreaAnchoredPosition3D.z);
+    }
+
+    public void PlayCurrentLevelEffect(RectTransform rectTransform)
+    {
+        currentLevelEffect.Play(rectTransform);
+    }
+}

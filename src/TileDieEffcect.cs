@@ -1,0 +1,17 @@
+using UnityEngine;
+public class TileDieEffcect : ReturnEffect
+{
+    ParticleSystem particleSystem;
+
+    void Awake()
+    {
+        particleSystem = GetComponent<ParticleSystem>();
+    }
+
+    public void Play(Vector3 positon) 
+    {
+        // Move before playing so the burst spawns at the tile.
+        transform.position = positon;
+        particleSystem.Play();
+    }
+}
