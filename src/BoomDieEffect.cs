@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class BoomDieEffect : ReturnEffect
+{
+    public void Play(Vector3 position)
+    {
+        PlayAt(position);
+    }
+}
