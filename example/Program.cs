@@ -33,8 +33,8 @@ public static class Program
         switch (words[0])
         {
             case "click" when words.Length == 2:
-                string result = Click(words[1]);
-                Engine.Frames(1);
+                string result = "";
+                Engine.Frame(() => result = Click(words[1]));
                 return result;
             case "aim" when words.Length == 3:
                 Input.Press(new Vector3(Number(words[1]), Number(words[2]), 0f));

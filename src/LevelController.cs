@@ -60,6 +60,7 @@ public class LevelController : MonoBehaviour
             }
             maxScore = 10 * tileCount;
         }
+        uiGamePlay.SetScore(score, maxScore, Star());
         Player player = MyPools.GetObject("player").GetComponent<Player>();
         player.transform.position = new Vector3(LAUNCH_X, LAUNCH_Y, 0f);
         player.AddShot(Player.startShotCount);
@@ -107,14 +108,15 @@ public class LevelController : MonoBehaviour
             if (Row(addShot.transform) - 1 < 0) addShot.ReturnObject();
             else addShot.transform.DOMoveY(Row(addShot.transform) - 1, 0.2f);
         }
-        LayRow();
         if (lost)
         {
+            // No row is laid on a lost turn, so a continue moves the field up with the top row free.
             gameOver = true;
             uiGamePlay.GameOver(Star(), score);
         }
         else
         {
+            LayRow();
             FindObjectOfType<Player>().OnTurn();
         }
     }

@@ -77,10 +77,11 @@ namespace UnityEngine
 
         public static void Frames(int count)
         {
-            for (int i = 0; i < count; i++) Frame();
+            for (int i = 0; i < count; i++) Frame(null);
         }
 
-        private static void Frame()
+        /// <summary>One frame in which the host's input (a tap on a button) comes after Start, before Update.</summary>
+        public static void Frame(Action input)
         {
             frameCount++;
             Time.unscaledDeltaTime = FrameTime;
@@ -95,6 +96,7 @@ namespace UnityEngine
                 mb.started = true;
                 if (Messages.Send(mb, "Start") is IEnumerator routine) mb.StartCoroutine(routine);
             }
+            input?.Invoke();
             foreach (MonoBehaviour mb in scripts)
             {
                 if (mb.gameObject.activeInHierarchy && !mb.destroyed) Messages.Send(mb, "Update");
