@@ -199,6 +199,7 @@ public class MenuTests
     {
         Play.Start("Menu", () => GameData.Gem = 150);
         Play.Run("click UIMenu.ButtonBall");
+        Play.Run("wait 0.1");
         BallSlot[] slots = UnityEngine.Object.FindObjectsOfType<BallSlot>();
         string Select(int i) => Play.Field<Text>(slots[i], "selectText").text;
         Assert.Equal("USING", Select(0));
