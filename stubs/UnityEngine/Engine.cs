@@ -46,7 +46,7 @@ namespace UnityEngine
             foreach (GameObject go in objects.ToList()) Remove(go);
             destroyQueue.Clear();
             pendingScene = null;
-            Time.time = Time.unscaledTime = 0f;
+            Time.time = 0f;
             Time.timeScale = 1f;
             Input.held = Input.up = false;
         }
@@ -85,7 +85,6 @@ namespace UnityEngine
         {
             frameCount++;
             Time.unscaledDeltaTime = FrameTime;
-            Time.unscaledTime += FrameTime;
             Time.deltaTime = FrameTime * Time.timeScale;
             Time.time += Time.deltaTime;
             Physics2D.Simulate(Time.deltaTime);
@@ -244,7 +243,6 @@ namespace UnityEngine
     {
         public static float time { get; internal set; }
         public static float deltaTime { get; internal set; }
-        public static float unscaledTime { get; internal set; }
         public static float unscaledDeltaTime { get; internal set; }
         public static float timeScale { get; set; } = 1f;
     }

@@ -59,8 +59,6 @@ namespace UnityEngine
         public static Vector3 zero => new Vector3(0f, 0f, 0f);
         public static Vector3 one => new Vector3(1f, 1f, 1f);
 
-        public float magnitude => MathF.Sqrt(x * x + y * y + z * z);
-
         public static Vector3 Lerp(Vector3 a, Vector3 b, float t)
         {
             t = Mathf.Clamp01(t);
@@ -117,7 +115,5 @@ namespace UnityEngine
 
         /// <summary>An int from min up to but not including max, as Unity's int overload.</summary>
         public static int Range(int min, int max) => max <= min ? min : random.Next(min, max);
-
-        public static float Range(float min, float max) => min + (float)random.NextDouble() * (max - min);
     }
 }

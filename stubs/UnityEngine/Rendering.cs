@@ -23,12 +23,12 @@ namespace UnityEngine
     /// <summary>Plays for a short while of scaled time.</summary>
     public class ParticleSystem : Component
     {
-        public float duration = 0.5f;
+        private const float Duration = 0.5f;
         private float playingUntil = -1f;
 
         public bool isPlaying => Time.time < playingUntil;
 
-        public void Play() => playingUntil = Time.time + duration;
+        public void Play() => playingUntil = Time.time + Duration;
     }
 
     public class AudioClip : Object
