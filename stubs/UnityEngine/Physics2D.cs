@@ -95,12 +95,7 @@ namespace UnityEngine
             Vector2 closest = new Vector2(Math.Clamp(centre.x, other.Min.x, other.Max.x), Math.Clamp(centre.y, other.Min.y, other.Max.y));
             Vector2 normal = centre - closest;
             float distance = normal.magnitude;
-            float reach = other is CircleCollider2D round ? round.radius + circle.radius : circle.radius;
-            if (other is CircleCollider2D)
-            {
-                normal = centre - (Vector2)other.transform.position;
-                distance = normal.magnitude;
-            }
+            float reach = circle.radius;
             bool inside = distance < 1e-6f;
             bool touching = inside || distance < reach;
             bool was = contacts.Contains(pair);
