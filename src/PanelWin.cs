@@ -24,8 +24,8 @@ public class PanelWin : Popup
     public void ButtonNext()
     {
         FindObjectOfType<UIGamePlay>().PlayButtonClickSound();
-        // Advances the level ID before reloading; no upper bound is checked here.
-        GameData.CurrentLevelID++;
+        // Advances the level ID before reloading; the last level is played again.
+        GameData.CurrentLevelID = Mathf.Min(GameData.CurrentLevelID + 1, GameData.LEVEL_COUNT - 1);
         SceneManager.LoadScene("Game");
     }
 

@@ -478,5 +478,7 @@ public class GameTests
         Assert.True(F<int>(Level, "score") < 3 * F<int>(Level, "maxScore"), "this win earns under 3 stars");
         Assert.Equal($"3 3 {last}",
             $"{GameData.GameScore.levelScores[last].StarCount} {GameData.Star} {GameData.CurrentLevelUnlockID}");
+        Run("click PanelWin.ButtonNext", "wait 0.1");
+        Assert.Equal("STAGE - 50", Text(Hud, "levelText"));
     }
 }
