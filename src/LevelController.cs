@@ -42,6 +42,7 @@ public class LevelController : MonoBehaviour
         Time.timeScale = 1f;
         Player.uiOn = false;
         Player.x3On = false;
+        Player.shotAdded = 0;
         uiGamePlay = FindObjectOfType<UIGamePlay>();
         if (GameData.GAME_MODE == 1)
         {

@@ -13,8 +13,8 @@ public class Player : ObjectPooling
     public static bool uiOn;
 
     /// <summary>
-    /// Static so counts survive scene reloads; shotAdded is banked during a turn and paid out by
-    /// OnTurn.
+    /// Static; shotAdded is banked during a turn, paid out by OnTurn and dropped when a game
+    /// starts.
     /// </summary>
     public static int startShotCount = 50;
     public static int shotAdded = 0;

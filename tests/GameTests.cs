@@ -213,6 +213,11 @@ public class GameTests
         ClearField();
         Turn();
         Assert.Equal("x51", Balls(All<Player>().Single()));
+        Lay("addShot", 4, 3);
+        Shoot();
+        Until(() => Player.shotAdded == 1, 1f);
+        Run("click UIGamePlay.ButtonPause", "click PanelPause.ButtonRestart", "wait 0.1");
+        Assert.Equal("x50", Balls(All<Player>().Single()));
     }
 
     [Fact]
