@@ -227,6 +227,7 @@ public class LevelController : MonoBehaviour
                 tile.MoveUp();
             }
         }
+        foreach (AddShot addShot in FindObjectsOfType<AddShot>()) addShot.transform.DOMoveY(Row(addShot.transform) + 1, 0.1f);
         gameOver = false;
         CheckWin();
         if (!gameOver) FindObjectOfType<Player>().OnTurn();

@@ -427,13 +427,13 @@ public class GameTests
     {
         EmptyGame(2, () => GameData.Gem = 70);
         GameObject[] low = { Lay("square", 0, 0, 99), Lay("square", 1, 1, 99), Lay("square", 2, 2, 99) };
-        GameObject kept = Lay("square", 3, 3, 99);
+        GameObject kept = Lay("square", 3, 3, 99), pickup = Lay("addShot", 5, 4);
         Turn();
         Assert.True(Level.gameOver);
         string score = Text(Hud, "scoreTextE");
         Run("click PanelContinue.ButtonPlayOn", "wait 0.3");
-        Assert.Equal($"20 0,2000 3 {score} False", $"{GameData.Gem} {Slid(Play.Find<PanelContinue>())} " +
-            $"{kept.transform.position.y} {Text(Hud, "scoreTextE")} {Level.gameOver || Player.uiOn}");
+        Assert.Equal($"20 0,2000 3,4 {score} False", $"{GameData.Gem} {Slid(Play.Find<PanelContinue>())} " +
+            $"{kept.transform.position.y},{pickup.transform.position.y} {Text(Hud, "scoreTextE")} {Level.gameOver || Player.uiOn}");
         Assert.All(low, t => Assert.False(t.activeSelf));
         Assert.Empty(All<Tile>().Where(t => t.transform.position.y > 8f).Select(At));
         Turn();
