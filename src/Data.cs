@@ -60,16 +60,12 @@ public class Data : MonoBehaviour
 
             if (SceneManager.GetActiveScene().name == "Menu")
             {
-                // Unity's null check also catches a destroyed Gift, so it is found again; that
-                // tick skips SetTime.
+                // Unity's null check also catches a destroyed Gift, so it is found again.
                 if (gift == null)
                 {
                     gift = FindObjectOfType<Gift>();
                 }
-                else
-                {
-                    gift.SetTime(CurrentTimeOfGift);
-                }
+                gift.SetTime(CurrentTimeOfGift);
             }
         }
 

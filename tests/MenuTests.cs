@@ -101,6 +101,13 @@ public class MenuTests
         Assert.Equal(30, Data.data.CurrentTimeOfGift);
         Play.Run("click Gift.OnClick");
         Assert.Equal(50, GameData.Gem);
+
+        Play.Run("click UIMenu.ButtonClassic");
+        Data.data.CurrentTimeOfGift = 1;
+        Play.Run("click UIGamePlay.ButtonPause");
+        Play.Run("click PanelPause.ButtonHome");
+        Play.Run("wait 1.1");
+        Assert.True(Play.Named("GiftGems").activeSelf);
     }
 
     [Fact]
