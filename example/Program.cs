@@ -36,7 +36,7 @@ public static class Program
                 string result = "";
                 Engine.Frame(() => result = Click(words[1]));
                 return result;
-            case "aim" when words.Length == 3:
+            case "aim" when words.Length == 3 && IsNumber(words[1]) && IsNumber(words[2]):
                 Input.Press(new Vector3(Number(words[1]), Number(words[2]), 0f));
                 Engine.Frames(1);
                 return "";
@@ -44,7 +44,7 @@ public static class Program
                 Input.Release();
                 Engine.Frames(1);
                 return "";
-            case "wait" when words.Length == 2:
+            case "wait" when words.Length == 2 && IsNumber(words[1]):
                 Engine.Frames((int)Math.Round(Number(words[1]) * 60f));
                 return "";
             case "show":
@@ -54,6 +54,7 @@ public static class Program
         }
     }
 
+    private static bool IsNumber(string word) => float.TryParse(word, NumberStyles.Float, CultureInfo.InvariantCulture, out _);
     private static float Number(string word) => float.Parse(word, CultureInfo.InvariantCulture);
 
     /// <summary>What a button does: the public method on the n-th active instance of that type.</summary>

@@ -143,6 +143,9 @@ public class GameTests
     {
         EmptyGame(2);
         Player player = Play.Find<Player>();
+        Assert.StartsWith("unknown command", Program.Run("aim 4 x"));
+        Run("release", "wait 0.3");
+        Assert.Empty(All<Shot>());
         Run("aim 4 5");
         List<GameObject> line = F<List<GameObject>>(player, "aimBalls").Where(b => b.activeSelf).ToList();
         Assert.Equal("4", string.Join(" ", line.Select(b => b.transform.position.x).Distinct()));

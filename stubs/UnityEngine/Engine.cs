@@ -266,11 +266,11 @@ namespace UnityEngine
             mousePosition = point;
         }
 
-        /// <summary>The host lifts the finger: the button is up for the next frame.</summary>
+        /// <summary>The host lifts the finger: the button is up for the next frame, if it was down.</summary>
         public static void Release()
         {
+            up = held;
             held = false;
-            up = true;
         }
     }
 
