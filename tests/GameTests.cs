@@ -261,6 +261,14 @@ public class GameTests
         Player player = All<Player>().Single();
         Assert.Equal("4,-1.31 x50", At(player) + " " + Balls(player));
         Assert.Equal("0,-200", Slid(skip));
+
+        EmptyGame(2);
+        for (int x = 0; x < 9; x += 2) Lay("square", x, 6, 999);
+        Shoot("-0.3 3");
+        Until(() => Volley);
+        Run("wait 0.03", "click UIGamePlay.ButtonSkipTurn");
+        EndVolley();
+        Assert.Equal("x50", Balls(All<Player>().Single()));
     }
 
     [Fact]
