@@ -109,9 +109,9 @@ public class BallSlot : MonoBehaviour
                 ballOwn.isUnlock = true;
                 // The preference object is read, changed and written back so the setter stores the
                 // change.
-                BallFref _ballFref = GameData.Ball_Fref;
-                _ballFref.ballOwns[ballOwn.id] = ballOwn;
-                GameData.Ball_Fref = _ballFref;
+                BallFref ballFref = GameData.Ball_Fref;
+                ballFref.ballOwns[ballOwn.id] = ballOwn;
+                GameData.Ball_Fref = ballFref;
             }
             else FindObjectOfType<PanelShop>().GemTabON();
         }

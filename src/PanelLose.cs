@@ -72,7 +72,7 @@ public class PanelLose : Popup
         // because pos keeps Vector3.zero.
         for(int i = 1; i <= currentStar; i++)
         {
-            GameObject temp = MyPools.GetObject(starEffect.poolTag);
+            GameObject effect = MyPools.GetObject(starEffect.poolTag);
             Vector3 pos = Vector3.zero;
             if(i == 1)
             {
@@ -87,7 +87,7 @@ public class PanelLose : Popup
                 pos = star3ON.transform.position;
             }
 
-            temp.GetComponent<StarEffect>().Play(pos);
+            effect.GetComponent<StarEffect>().Play(pos);
             yield return new WaitForSeconds(0.3f);
             ActiveStar(i);
         }

@@ -21,12 +21,12 @@ public class PanelSelectLevel : MonoBehaviour
         GameScore gameScore = GameData.GameScore;
         foreach(LevelScore levelScore in gameScore.levelScores)
         {
-            GameObject temp = Instantiate(level);
-            temp.GetComponent<Level>().Setup(levelScore);
-            RectTransform tempRectTransform = temp.GetComponent<RectTransform>();
-            tempRectTransform.SetParent(levelContentArea);
-            tempRectTransform.localPosition = new Vector3(tempRectTransform.position.x, tempRectTransform.position.y, 0);
-            tempRectTransform.localScale = Vector3.one;
+            GameObject levelTile = Instantiate(level);
+            levelTile.GetComponent<Level>().Setup(levelScore);
+            RectTransform levelRectTransform = levelTile.GetComponent<RectTransform>();
+            levelRectTransform.SetParent(levelContentArea);
+            levelRectTransform.localPosition = new Vector3(levelRectTransform.position.x, levelRectTransform.position.y, 0);
+            levelRectTransform.localScale = Vector3.one;
         }
         // Tile height plus 10 units of spacing; the 0.2 factor below treats each row as holding
         // five tiles.
@@ -37,12 +37,12 @@ public class PanelSelectLevel : MonoBehaviour
         // Example: 50 levels at a 110-unit pitch gives 50 × 0.2 × 110 + 300 = 1400 units of
         // height.
         levelContentArea.sizeDelta = new Vector2(levelContentAreaSizeDelta.x, (levelAmount * sizeLevel) + 300f);
-        float CurrentLevelID = GameData.CurrentLevelID;
+        float currentLevelID = GameData.CurrentLevelID;
 
         var levelContentAreaAnchoredPosition3D = levelContentArea.anchoredPosition3D;
-        // Scroll offset drops by one row for every 5 levels; CurrentLevelID is a float, so 7 / 5
+        // Scroll offset drops by one row for every 5 levels; currentLevelID is a float, so 7 / 5
         // gives 1.4 rows and not 1.
-        levelContentArea.anchoredPosition3D = new Vector3(levelContentAreaAnchoredPosition3D.x, levelContentArea.sizeDelta.y - (CurrentLevelID / 5) * sizeLevel, levelContentAreaAnchoredPosition3D.z);
+        levelContentArea.anchoredPosition3D = new Vector3(levelContentAreaAnchoredPosition3D.x, levelContentArea.sizeDelta.y - (currentLevelID / 5) * sizeLevel, levelContentAreaAnchoredPosition3D.z);
     }
 
     public void PlayCurrentLevelEffect(RectTransform rectTransform)

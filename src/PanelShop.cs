@@ -56,12 +56,12 @@ public class PanelShop : MonoBehaviour
         // this throws.
         for (int i = 0; i < ballDatas.Count; i++)
         {
-            GameObject temp = Instantiate(ballSlot);
-            temp.GetComponent<BallSlot>().Setup(ballOwns[i], ballDatas[i]); ;
-            RectTransform tempRectTransform = temp.GetComponent<RectTransform>();
-            tempRectTransform.SetParent(content1);
-            tempRectTransform.localPosition = new Vector3(tempRectTransform.position.x, tempRectTransform.position.y, 0);
-            tempRectTransform.localScale = Vector3.one;
+            GameObject slot = Instantiate(ballSlot);
+            slot.GetComponent<BallSlot>().Setup(ballOwns[i], ballDatas[i]); ;
+            RectTransform slotRectTransform = slot.GetComponent<RectTransform>();
+            slotRectTransform.SetParent(content1);
+            slotRectTransform.localPosition = new Vector3(slotRectTransform.position.x, slotRectTransform.position.y, 0);
+            slotRectTransform.localScale = Vector3.one;
         }
         // Content height is slot height × slot count + 100, e.g. 8 slots of 150 give 1300.
         content1.sizeDelta = new Vector2(content1.sizeDelta.x, ballSlot.GetComponent<RectTransform>().sizeDelta.y * ballDatas.Count + 100);

@@ -66,7 +66,7 @@ public class PanelWin : Popup
         yield return new WaitForSeconds(0.5f);
         for(int i = 1; i <= currentStar; i++)
         {
-            GameObject temp = MyPools.GetObject(starEffect.poolTag);
+            GameObject effect = MyPools.GetObject(starEffect.poolTag);
             Vector3 pos = Vector3.zero;
             if(i == 1)
             {
@@ -81,7 +81,7 @@ public class PanelWin : Popup
                 pos = star3ON.transform.position;
             }
 
-            temp.GetComponent<StarEffect>().Play(pos);
+            effect.GetComponent<StarEffect>().Play(pos);
             yield return new WaitForSeconds(0.3f);
             ActiveStar(i);
         }

@@ -41,7 +41,7 @@ public class Player : ObjectPooling
 
     private SpriteRenderer spriteRenderer;
 
-    private bool hoding;
+    private bool holding;
     [SerializeField] private ItemX3Effect itemX3Effect;
 
     private void Awake()
@@ -55,7 +55,7 @@ public class Player : ObjectPooling
     /// </summary>
     private void OnEnable()
     {
-        hoding = false;
+        holding = false;
         canShoot = false;
         isShooting = false;
         totalShotCount = 0;

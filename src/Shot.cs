@@ -51,16 +51,16 @@ public class Shot : ObjectPooling
         rb2D.velocity = newAim.normalized * speed;
     }
 
-    public void SkipTurn(Player newplayer)
+    public void SkipTurn(Player newPlayer)
     {
         rb2D.velocity = Vector2.zero;
         gameObject.layer = 14;
         // Kills any running tween so a ball already moving back is not driven by two tweens.
         transform.DOKill();
-        transform.DOMove(newplayer.transform.position, skipTurnTime).OnComplete(
+        transform.DOMove(newPlayer.transform.position, skipTurnTime).OnComplete(
             () =>
             {
-                newplayer.AddShot(1);
+                newPlayer.AddShot(1);
                 StopAllCoroutines();
                 ReturnObject();
             }

@@ -8,10 +8,10 @@ public class TileDieEffcect : ReturnEffect
         particleSystem = GetComponent<ParticleSystem>();
     }
 
-    public void Play(Vector3 positon) 
+    public void Play(Vector3 position) 
     {
         // Move before playing so the burst spawns at the tile.
-        transform.position = positon;
+        transform.position = position;
         particleSystem.Play();
     }
 }

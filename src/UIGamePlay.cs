@@ -265,24 +265,24 @@ public class UIGamePlay : MonoBehaviour
         if (player == null)
         {
             BotWall.firstBallHit = true;
-            BotWall r = FindObjectOfType<BotWall>();
-            r.player = MyPools.GetObject("player");
-            r.player.transform.position = new Vector3(4f, -1.31f, 0f);
-            player = r.player.GetComponent<Player>();
+            BotWall botWall = FindObjectOfType<BotWall>();
+            botWall.player = MyPools.GetObject("player");
+            botWall.player.transform.position = new Vector3(4f, -1.31f, 0f);
+            player = botWall.player.GetComponent<Player>();
         }
-        foreach (var i in FindObjectsOfType<Shot>())
+        foreach (var shot in FindObjectsOfType<Shot>())
         {
-            if (i.gameObject.activeSelf)
-                i.SkipTurn(player);
+            if (shot.gameObject.activeSelf)
+                shot.SkipTurn(player);
         }
     }
 
     public void ButtonShop()
     {
         // The shop opens only when no Player is shooting and no Shot is present.
-        foreach (var i in FindObjectsOfType<Player>())
+        foreach (var player in FindObjectsOfType<Player>())
         {
-            if (i.isShooting) return;
+            if (player.isShooting) return;
         }
         if (FindObjectOfType<Shot>() != null) return;
         else
