@@ -104,8 +104,7 @@ public class BallSlot : MonoBehaviour
             if (ballData.cost <= GameData.Gem)
             {
                 GameData.Gem -= ballData.cost;
-                UIMenu ui = FindObjectOfType<UIMenu>();
-                if (uiMenu != null) ui.SetGemView();
+                if (uiMenu != null) uiMenu.SetGemView();
                 ballOwn.isUnlock = true;
                 // The preference object is read, changed and written back so the setter stores the
                 // change.

@@ -51,7 +51,7 @@ public class Data : MonoBehaviour
     {
         if (CurrentTimeOfGift <= 0)
             return;
-        currentTimeOut = currentTimeOut + Time.deltaTime;
+        currentTimeOut += Time.deltaTime;
         if (currentTimeOut >= 1f)
         {
             // Resetting instead of subtracting drops the overshoot: 1.03 s becomes 0, not 0.03.

@@ -31,8 +31,7 @@ public class ItemPack : MonoBehaviour
             GameData.Boom += itemBoomCount;
             GameData.X3 += itemX3Count;
             GameData.Gem -= cost;
-            UIMenu ui = FindObjectOfType<UIMenu>();
-            if (ui != null) ui.SetGemView();
+            if (uiMenu != null) uiMenu.SetGemView();
             // The game-play counters are refreshed only if the shop is opened during play.
             UIGamePlay uiGamePlay = FindObjectOfType<UIGamePlay>();
             if (uiGamePlay != null)

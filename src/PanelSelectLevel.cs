@@ -33,16 +33,14 @@ public class PanelSelectLevel : MonoBehaviour
         float sizeLevel = level.GetComponent<RectTransform>().sizeDelta.y + 10f;
         float levelAmount = gameScore.levelScores.Count * 0.2f;
 
-        var levelContentAreaSizeDelta = levelContentArea.sizeDelta;
         // Example: 50 levels at a 110-unit pitch gives 50 × 0.2 × 110 + 300 = 1400 units of
         // height.
-        levelContentArea.sizeDelta = new Vector2(levelContentAreaSizeDelta.x, (levelAmount * sizeLevel) + 300f);
+        levelContentArea.sizeDelta = new Vector2(levelContentArea.sizeDelta.x, (levelAmount * sizeLevel) + 300f);
         float currentLevelID = GameData.CurrentLevelID;
 
-        var levelContentAreaAnchoredPosition3D = levelContentArea.anchoredPosition3D;
         // Scroll offset drops by one row for every 5 levels; currentLevelID is a float, so 7 / 5
         // gives 1.4 rows and not 1.
-        levelContentArea.anchoredPosition3D = new Vector3(levelContentAreaAnchoredPosition3D.x, levelContentArea.sizeDelta.y - (currentLevelID / 5) * sizeLevel, levelContentAreaAnchoredPosition3D.z);
+        levelContentArea.anchoredPosition3D = new Vector3(levelContentArea.anchoredPosition3D.x, levelContentArea.sizeDelta.y - (currentLevelID / 5) * sizeLevel, levelContentArea.anchoredPosition3D.z);
     }
 
     public void PlayCurrentLevelEffect(RectTransform rectTransform)

@@ -57,7 +57,7 @@ public class PanelShop : MonoBehaviour
         for (int i = 0; i < ballDatas.Count; i++)
         {
             GameObject slot = Instantiate(ballSlot);
-            slot.GetComponent<BallSlot>().Setup(ballOwns[i], ballDatas[i]); ;
+            slot.GetComponent<BallSlot>().Setup(ballOwns[i], ballDatas[i]);
             RectTransform slotRectTransform = slot.GetComponent<RectTransform>();
             slotRectTransform.SetParent(content1);
             slotRectTransform.localPosition = new Vector3(slotRectTransform.position.x, slotRectTransform.position.y, 0);

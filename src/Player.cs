@@ -173,7 +173,7 @@ public class Player : ObjectPooling
             Vector2 reflect = Vector2.Reflect(direction, hit.normal.normalized);
             // The small offset along the reflection keeps the second ray from hitting the surface
             // it starts on.
-            DrawLine(new Vector2(hit.point.x, hit.point.y) + reflect * 0.001f, reflect, aimBalls2);
+            DrawLine(hit.point + reflect * 0.001f, reflect, aimBalls2);
         }
     }
 
@@ -181,7 +181,7 @@ public class Player : ObjectPooling
     {
         // 7168 is a layer bitmask; the ray only hits colliders on those layers.
         RaycastHit2D hit = Physics2D.Raycast(origin, direction, Mathf.Infinity, 7168);
-        Vector2 hitPoint = new Vector2(hit.point.x, hit.point.y);
+        Vector2 hitPoint = hit.point;
         // About three dots per world unit; a hit 2 units away gives RoundToInt(6) = 6 dots.
         int point = Mathf.RoundToInt((hitPoint - origin).magnitude * 3);
         int num = pool.Count;
@@ -207,7 +207,7 @@ public class Player : ObjectPooling
         for (int i = 0; i < point; i++)
         {
             // t runs from 0 to (point-1)/point, so the last dot stops just short of the hit point.
-            Vector2 position = Vector2.Lerp(origin, hitPoint, (float)i / (float)point);
+            Vector2 position = Vector2.Lerp(origin, hitPoint, (float)i / point);
             GameObject ball = pool[i];
             ball.transform.position = new Vector3(position.x, position.y, 0f);
             ball.SetActive(true);

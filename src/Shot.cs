@@ -100,8 +100,7 @@ public class Shot : ObjectPooling
     /// </summary>
     private void OnCollisionExit2D(Collision2D collision)
     {
-        Vector2 velocity = new Vector2(rb2D.velocity.x, rb2D.velocity.y);
-        rb2D.velocity = velocity.normalized * speed;
+        rb2D.velocity = rb2D.velocity.normalized * speed;
 
         // After the first tile or top-wall hit a tiny gravity builds up to 0.1, so balls cannot
         // bounce horizontally forever.

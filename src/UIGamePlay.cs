@@ -83,7 +83,7 @@ public class UIGamePlay : MonoBehaviour
         {
             // The bar is full at three times maxScore; maxScore 100 and score 150 give 0.5.
             // maxScore must be positive, because zero divides by zero.
-            scoreBarImage.fillAmount = (float)score / (float)(maxScore * 3);
+            scoreBarImage.fillAmount = (float)score / (maxScore * 3);
 
             ActiveStar(star);
         }
