@@ -267,7 +267,7 @@ public class UIGamePlay : MonoBehaviour
             BotWall.firstBallHit = true;
             BotWall botWall = FindObjectOfType<BotWall>();
             botWall.player = MyPools.GetObject("player");
-            botWall.player.transform.position = new Vector3(4f, -1.31f, 0f);
+            botWall.player.transform.position = new Vector3(LevelController.LAUNCH_X, LevelController.LAUNCH_Y, 0f);
             player = botWall.player.GetComponent<Player>();
         }
         foreach (var shot in FindObjectsOfType<Shot>())
