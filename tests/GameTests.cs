@@ -108,7 +108,7 @@ public class GameTests
     }
 
     [Fact]
-    public void G1_HudShowsStageOrEndlessWithHighScoreAndItemCounts()
+    public void HudShowsStageOrEndlessWithHighScoreAndItemCounts()
     {
         StartGame(1, () => { GameData.CurrentLevelID = 4; GameData.Boom = 2; GameData.X3 = 7; });
         string level = HudState();
@@ -119,7 +119,7 @@ public class GameTests
     }
 
     [Fact]
-    public void G2_LevelFieldIsLaidTheSameEachTimeAndThePlayerHoldsFiftyBalls()
+    public void LevelFieldIsLaidTheSameEachTimeAndThePlayerHoldsFiftyBalls()
     {
         IEnumerable<ObjectPooling> Laid() => All<ObjectPooling>().Where(o => o is Tile || o is AddShot);
         string Layout() => string.Join(" ", Laid().OrderBy(o => o.transform.position.x)
@@ -139,7 +139,7 @@ public class GameTests
     }
 
     [Fact]
-    public void G3_AimLineShowsOnlyInsideTheConeAndReleaseFiresTheVolley()
+    public void AimLineShowsOnlyInsideTheConeAndReleaseFiresTheVolley()
     {
         EmptyGame(2);
         Player player = Play.Find<Player>();
@@ -170,7 +170,7 @@ public class GameTests
     }
 
     [Fact]
-    public void G4_BallHitsDamageATileAndItsDeathScores()
+    public void BallHitsDamageATileAndItsDeathScores()
     {
         StartGame(1);
         float bar = 10f / (3 * F<int>(Level, "maxScore"));
@@ -189,7 +189,7 @@ public class GameTests
     [InlineData("boomHor", "AB", "|4,3|")]
     [InlineData("boomVer", "D", "||4,4")]
     [InlineData("boomAll", "ABD", "|4,3|4,4")]
-    public void G5_BombTileClearsItsBoxRowColumnOrBoth(string bomb, string cleared, string effects)
+    public void BombTileClearsItsBoxRowColumnOrBoth(string bomb, string cleared, string effects)
     {
         EmptyGame(2);
         var witnesses = new[] { ('A', 0, 3), ('B', 8, 3), ('C', 3, 2), ('D', 4, 6), ('E', 5, 5), ('F', 3, 4) }
@@ -203,7 +203,7 @@ public class GameTests
     }
 
     [Fact]
-    public void G6_PickupBanksABallThatIsPaidOnceNextTurn()
+    public void PickupBanksABallThatIsPaidOnceNextTurn()
     {
         EmptyGame(2);
         GameObject pickup = Lay("addShot", 4, 3);
@@ -224,7 +224,7 @@ public class GameTests
     }
 
     [Fact]
-    public void G7_BallsComeBackToTheFirstLandingThenTilesStepDownUnderANewRow()
+    public void BallsComeBackToTheFirstLandingThenTilesStepDownUnderANewRow()
     {
         EmptyGame(2);
         GameObject tile = Lay("square", 0, 5, 9);
@@ -248,7 +248,7 @@ public class GameTests
     }
 
     [Fact]
-    public void G8_SkipTurnCallsEveryBallBackAtOnce()
+    public void SkipTurnCallsEveryBallBackAtOnce()
     {
         EmptyGame(2);
         Shoot("8.5 -0.8");
@@ -272,7 +272,7 @@ public class GameTests
     }
 
     [Fact]
-    public void G9_BoomItemClearsTheLowestRowWithTilesOrOpensTheShop()
+    public void BoomItemClearsTheLowestRowWithTilesOrOpensTheShop()
     {
         EmptyGame(2, () => GameData.Boom = 1);
         GameObject pickup = Lay("addShot", 4, 1);
@@ -292,7 +292,7 @@ public class GameTests
     }
 
     [Fact]
-    public void G10_X3ItemAddsTwentyBallsOncePerTurnOrOpensTheShop()
+    public void X3ItemAddsTwentyBallsOncePerTurnOrOpensTheShop()
     {
         StartGame(2, () => GameData.X3 = 1);
         Player player = Play.Find<Player>();
@@ -310,7 +310,7 @@ public class GameTests
     }
 
     [Fact]
-    public void G11_PauseFreezesPlayAndOffersSoundResumeRestartAndHome()
+    public void PauseFreezesPlayAndOffersSoundResumeRestartAndHome()
     {
         EmptyGame(2);
         GameObject pickup = Lay("addShot", 4, 3);
@@ -342,7 +342,7 @@ public class GameTests
     }
 
     [Fact]
-    public void G12_WinningALevelSavesStarsAndProgressAndNextPlaysTheNextLevel()
+    public void WinningALevelSavesStarsAndProgressAndNextPlaysTheNextLevel()
     {
         StartGame(1, () => { GameData.Boom = 9; SaveStars(3, 2); });
         BoomEachTurnTillOver();
@@ -361,7 +361,7 @@ public class GameTests
     }
 
     [Fact]
-    public void G13_LosingOffersAContinueForGemsThenTheLosePanels()
+    public void LosingOffersAContinueForGemsThenTheLosePanels()
     {
         EmptyGame(1);
         Lay("square", 0, 0, 99);
@@ -388,7 +388,7 @@ public class GameTests
     }
 
     [Fact]
-    public void G14_ShopSlidesInBetweenVolleysAndItemPacksRefreshTheHud()
+    public void ShopSlidesInBetweenVolleysAndItemPacksRefreshTheHud()
     {
         StartGame(2, () => GameData.Gem = 150);
         PanelShop shop = Play.Find<PanelShop>();
@@ -406,7 +406,7 @@ public class GameTests
     }
 
     [Fact]
-    public void G15_ALongTurnSpeedsUpTenSecondsAfterTheLastBall()
+    public void ALongTurnSpeedsUpTenSecondsAfterTheLastBall()
     {
         EmptyGame(2);
         Shoot("8.5 -0.8");
