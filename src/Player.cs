@@ -146,9 +146,9 @@ public class Player : ObjectPooling
         aim.z = 0f;
         // Every ball aims at the same mousePosition captured at release, so the volley follows one
         // line.
-        GameObject gb = MyPools.GetObject(currentShot.poolTag);
-        gb.transform.position = transform.position;
-        Shot newShot = gb.GetComponent<Shot>();
+        GameObject shotObject = MyPools.GetObject(currentShot.poolTag);
+        shotObject.transform.position = transform.position;
+        Shot newShot = shotObject.GetComponent<Shot>();
         newShot.Setup(Data.data.GetCurrentBallData());
         newShot.AddVelocity(aim);
     }
@@ -183,31 +183,32 @@ public class Player : ObjectPooling
         RaycastHit2D hit = Physics2D.Raycast(origin, direction, Mathf.Infinity, 7168);
         Vector2 hitPoint = hit.point;
         // About three dots per world unit; a hit 2 units away gives RoundToInt(6) = 6 dots.
-        int point = Mathf.RoundToInt((hitPoint - origin).magnitude * 3);
-        int num = pool.Count;
+        int dotCount = Mathf.RoundToInt((hitPoint - origin).magnitude * 3);
+        int poolCount = pool.Count;
 
         // The pool only grows; surplus dots are deactivated, never destroyed.
-        if (point > num)
+        if (dotCount > poolCount)
         {
-            for (int i = 0; i < point - num; i++)
+            for (int i = 0; i < dotCount - poolCount; i++)
             {
                 GameObject ball = Instantiate(aimBall);
                 pool.Add(ball);
                 ball.SetActive(false);
             }
         }
-        else if (point < num)
+        else if (dotCount < poolCount)
         {
-            for (int i = point - 1; i < num; i++)
+            for (int i = dotCount - 1; i < poolCount; i++)
             {
                 if (i >= 0) pool[i].SetActive(false);
             }
         }
 
-        for (int i = 0; i < point; i++)
+        for (int i = 0; i < dotCount; i++)
         {
-            // t runs from 0 to (point-1)/point, so the last dot stops just short of the hit point.
-            Vector2 position = Vector2.Lerp(origin, hitPoint, (float)i / point);
+            // t runs from 0 to (dotCount-1)/dotCount, so the last dot stops just short of the hit
+            // point.
+            Vector2 position = Vector2.Lerp(origin, hitPoint, (float)i / dotCount);
             GameObject ball = pool[i];
             ball.transform.position = new Vector3(position.x, position.y, 0f);
             ball.SetActive(true);
